@@ -157,7 +157,7 @@ namespace UnityEngine
 
         private static List<MonoBehaviour> Scripts()
         {
-            return objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         }
 
         private static MonoBehaviour NextToStart()
