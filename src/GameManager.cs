@@ -561,9 +561,11 @@ public class GameManager : MonoBehaviour {
 
 	/// <summary>
 	/// Clearing gamePaused first lets the next pause() take effect even while the countdown runs.
+	/// A countdown still in progress is stopped, so only the new one runs and releases the car.
 	/// </summary>
 	public void play() {
 		gamePaused = false;
+		StopCoroutine("PlayRoutine");
 		StartCoroutine("PlayRoutine");
 	}
 

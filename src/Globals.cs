@@ -13,16 +13,17 @@ public class Globals : MonoBehaviour
     public static float smooth = 0.01f;
     public static float[] roadways = {-105, -35, 35, 105};
     /// <summary>
-    /// Static initializers read Screen when the class is first used. Sizes fixed at that moment are
-    /// not updated if the screen size changes later.
+    /// Set from Screen in the first Globals' Awake, since Unity allows no Screen query while a
+    /// component is constructed. Sizes fixed at that moment are not updated if the screen size
+    /// changes later.
     /// </summary>
-    public static int fontSizeRatio = Mathf.RoundToInt(Mathf.Min(Screen.height, Screen.width) / 45);
+    public static int fontSizeRatio;
     /// <summary>
     /// The GUI is laid out on a 291x485 reference screen; widthRatio and heightRatio stretch it to
     /// the device, with no aspect correction.
     /// </summary>
-    public static float widthRatio = Screen.width / 291f;
-    public static float heightRatio = Screen.height / 485f;
+    public static float widthRatio;
+    public static float heightRatio;
         
     private static Globals instance;
     private static Texture2D _staticRectTexture;
@@ -39,6 +40,9 @@ public class Globals : MonoBehaviour
         if(instance == null)
         {
             instance = this;
+            fontSizeRatio = Mathf.RoundToInt(Mathf.Min(Screen.height, Screen.width) / 45);
+            widthRatio = Screen.width / 291f;
+            heightRatio = Screen.height / 485f;
             GameObject.DontDestroyOnLoad(this);
             Application.targetFrameRate = 60;
             Screen.sleepTimeout = SleepTimeout.NeverSleep;

@@ -181,7 +181,11 @@ public class GameTests : IDisposable
     [Fact]
     public void PauseResumesWithACountdownAndLeavingPaysTheRunsCoins()
     {
-        string shown = Run("load game", "wait 3", "tap 429 46", "show");
+        PlayerPrefs.SetInt("BrakeHelpShown", 1);
+        string shown = Run("load game", "wait 1", "tap 429 46", "tap RESUME", "wait 1.5", "show");
+        Assert.Contains("car x -5 y -200 speed 0", shown);
+        Assert.Single(shown.Split('\n'), line => line.StartsWith("text Countdown"));
+        shown = Run("wait 3", "tap 429 46", "show");
         Assert.Contains("button \"RESUME\"", shown);
         float y = Car.position.y;
         shown = Run("wait 1", "tap RESUME", "show");

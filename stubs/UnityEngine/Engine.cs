@@ -36,6 +36,7 @@ namespace UnityEngine
         private class Routine
         {
             public MonoBehaviour owner;
+            public string name;
             public IEnumerator body;
             public double resumeAt;
         }
@@ -138,11 +139,16 @@ namespace UnityEngine
             return method == null ? null : method.Invoke(script, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
 
-        internal static void StartRoutine(MonoBehaviour owner, IEnumerator body)
+        internal static void StartRoutine(MonoBehaviour owner, string name, IEnumerator body)
         {
-            Routine routine = new Routine { owner = owner, body = body };
+            Routine routine = new Routine { owner = owner, name = name, body = body };
             routines.Add(routine);
             Step(routine);
+        }
+
+        internal static void StopRoutines(MonoBehaviour owner, string name)
+        {
+            routines.RemoveAll(r => r.owner == owner && r.name == name);
         }
 
         private static void Step(Routine routine)

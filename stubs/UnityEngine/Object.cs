@@ -221,7 +221,15 @@ namespace UnityEngine
         /// </summary>
         public void StartCoroutine(string methodName)
         {
-            Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName));
+            Engine.StartRoutine(this, methodName, (IEnumerator)Engine.Call(this, methodName));
+        }
+
+        /// <summary>
+        /// Stops this script's coroutines started by that name.
+        /// </summary>
+        public void StopCoroutine(string methodName)
+        {
+            Engine.StopRoutines(this, methodName);
         }
     }
 
