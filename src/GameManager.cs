@@ -78,7 +78,7 @@ public class GameManager : MonoBehaviour {
 		if(!showGameOverWindow || !showMessageWindow) {
 			if(showGameOverWindow == true) {
 				pause();
-				GUI.ModalWindow(10, Globals.getCenteredWindowRect(200,200), doMyWindow, string.Empty);
+				GUI.ModalWindow(10, Globals.getCenteredWindowRect(200,200), doGameOverWindow, string.Empty);
 			}
 			else if(showMessageWindow == true) {
 				GUI.ModalWindow(11, Globals.getCenteredWindowRect(200,200), doMessageWindow, string.Empty);
@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 
-	void doMyWindow(int windowID) {
+	void doGameOverWindow(int windowID) {
 
 		// OnGUI calls this every frame, so interstitialOnDisplay and the counter reset make the ad
 		// show at most once per game over.
